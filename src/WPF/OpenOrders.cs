@@ -4,7 +4,7 @@ namespace LormeDor.Front.DeliveryCheck.WPF
 {
     class OpenOrders
     {
-        public static bool ShowPop()
+        public static bool? ShowPop()
         {
             // Runs on the shared UI thread and blocks the caller until the dialog closes. It
             // yields null when the dialog closes without a result.

@@ -31,7 +31,7 @@ namespace LormeDor.Front.DeliveryCheck.WPF
             if (Application.Current?.Dispatcher == null)
             {
                 // With no Application, callers get default(T), so for example ShowPop yields
-                // false.
+                // null.
                 return default(T);
             }
 
