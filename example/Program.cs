@@ -36,7 +36,7 @@ namespace LormeDor.Front.DeliveryCheck.Example
             Console.ReadLine();
             try
             {
-                foreach (var processor in operations.ChequeTaskProcessors.ToArray())
+                foreach (var processor in operations.ChequeTaskProcessors)
                     processor.BeforeZReport(null, 0m, null, null);
                 Console.WriteLine("Z report: the cash session is closed.");
             }

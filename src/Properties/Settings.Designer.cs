@@ -19,9 +19,6 @@ namespace LormeDor.Front.DeliveryCheck.Properties {
             }
         }
         
-        /// <summary>
-        /// Seconds between two alarm checks.
-        /// </summary>
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("30")]
