@@ -35,10 +35,10 @@ namespace LormeDor.Front.DeliveryCheck
             Check check = new Check();
             _subscriptions.Add(PluginContext.Operations.RegisterChequeTaskProcessor(check));
             TimerCallback timerDelegate = new TimerCallback(HandlerDeliveryOrder);
-            // A due time of 0 makes the first check run right away on a thread-pool thread,
-            // possibly before ChoiceSound has set the sound location.
-            CheckConnection = new Timer(timerDelegate, null, 0, TimerCallBackTimeOut);
             ChoiceSound();
+            // A due time of 0 makes the first check run right away on a thread-pool thread, so the
+            // sound location is set before the timer starts.
+            CheckConnection = new Timer(timerDelegate, null, 0, TimerCallBackTimeOut);
         }
 
         /// <summary>
@@ -84,6 +84,7 @@ namespace LormeDor.Front.DeliveryCheck
         }
         public void Dispose()
         {
+            CheckConnection.Dispose();
             // Errors are caught per item, so one failing subscription does not stop the rest from
             // being released.
             foreach (var disposable in _subscriptions)

@@ -60,6 +60,9 @@ namespace LormeDor.Front.DeliveryCheck.WPF
                     });
                 // WPF requires an STA thread to create windows.
                 uiThread.SetApartmentState(ApartmentState.STA);
+                // As a background thread it lets the host process end, though the loop is never
+                // shut down.
+                uiThread.IsBackground = true;
                 uiThread.Start();
 
                 // Blocks until Startup fires, so Application.Current is set before any
