@@ -36,8 +36,8 @@ namespace LormeDor.Front.DeliveryCheck
             _subscriptions.Add(PluginContext.Operations.RegisterChequeTaskProcessor(check));
             TimerCallback timerDelegate = new TimerCallback(HandlerDeliveryOrder);
             ChoiceSound();
-            // A due time of 0 makes the first check run right away on a thread-pool thread, so the
-            // sound location is set before the timer starts.
+            // The sound is chosen first: a due time of 0 makes the first check run right away on a
+            // thread-pool thread.
             CheckConnection = new Timer(timerDelegate, null, 0, TimerCallBackTimeOut);
         }
 
