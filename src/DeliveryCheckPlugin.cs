@@ -21,7 +21,7 @@ namespace LormeDor.Front.DeliveryCheck
         /// </summary>
         private readonly List<IDisposable> _subscriptions = new List<IDisposable>();
 
-        public Timer CheckConnection;
+        public Timer AlarmTimer;
         /// <summary>
         /// SoundInterval is in seconds, so a setting of 30 gives a 30000 ms timer period.
         /// </summary>
@@ -38,7 +38,7 @@ namespace LormeDor.Front.DeliveryCheck
             ChoiceSound();
             // The sound is chosen first: a due time of 0 makes the first check run right away on a
             // thread-pool thread.
-            CheckConnection = new Timer(timerDelegate, null, 0, TimerCallBackTimeOut);
+            AlarmTimer = new Timer(timerDelegate, null, 0, TimerCallBackTimeOut);
         }
 
         /// <summary>
@@ -84,7 +84,7 @@ namespace LormeDor.Front.DeliveryCheck
         }
         public void Dispose()
         {
-            CheckConnection.Dispose();
+            AlarmTimer.Dispose();
             // Errors are caught per item, so one failing subscription does not stop the rest from
             // being released.
             foreach (var disposable in _subscriptions)
