@@ -31,14 +31,13 @@ namespace LormeDor.Front.DeliveryCheck
         public DeliveryCheckPlugin()
         {
             PluginContext.Log.Info("Initializing Plugin");
-            PluginContext.Operations.AddNotificationMessage("DeliveryCheck Plugin has been started", "Plugin.DeliveryCheck", new TimeSpan?());
+            PluginContext.Operations.AddNotificationMessage("DeliveryCheck Plugin has been started", "Plugin.DeliveryCheck", null);
             Check check = new Check();
             _subscriptions.Add(PluginContext.Operations.RegisterChequeTaskProcessor(check));
-            TimerCallback timerDelegate = new TimerCallback(HandlerDeliveryOrder);
             ChoiceSound();
             // The sound is chosen first: a due time of 0 makes the first check run right away on a
             // thread-pool thread.
-            AlarmTimer = new Timer(timerDelegate, null, 0, TimerCallBackTimeOut);
+            AlarmTimer = new Timer(HandlerDeliveryOrder, null, 0, TimerCallBackTimeOut);
         }
 
         /// <summary>
@@ -57,7 +56,7 @@ namespace LormeDor.Front.DeliveryCheck
                 if (o?.DeliveryStatus == Resto.Front.Api.Data.Brd.DeliveryStatus.Unconfirmed)
                 {
                     PluginContext.Log.Info("Есть необработанные доставки. Просьба принять доставки Unconfirmed");
-                    PluginContext.Operations.AddErrorMessage("Есть необработанные доставки. Просьба принять доставки.", "Plugin.DeliveryCheck", new TimeSpan?());
+                    PluginContext.Operations.AddErrorMessage("Есть необработанные доставки. Просьба принять доставки.", "Plugin.DeliveryCheck", null);
                     _player.Play();
                 }
             }
@@ -78,7 +77,7 @@ namespace LormeDor.Front.DeliveryCheck
             if (!File.Exists(Path.Combine(baseDirectory, path)))
             {
                 path = @"Plugins\LormeDor.Front.DeliveryCheck\SoundForAlert\alert1.wav";
-                PluginContext.Operations.AddWarningMessage(string.Format("Звука #{0} нет, будет использован #1.", Properties.Settings.Default.SoundNumber), "Plugin.DeliveryCheck", new TimeSpan?());
+                PluginContext.Operations.AddWarningMessage(string.Format("Звука #{0} нет, будет использован #1.", Properties.Settings.Default.SoundNumber), "Plugin.DeliveryCheck", null);
             }
             _player.SoundLocation = Path.Combine(baseDirectory, path);
         }
