@@ -50,10 +50,10 @@ namespace LormeDor.Front.DeliveryCheck
             // host process.
             try
             {
-                var o = PluginContext.Operations.GetDeliveryOrders(false).FirstOrDefault(x => x.DeliveryStatus == Resto.Front.Api.Data.Brd.DeliveryStatus.Unconfirmed);
+                var unconfirmedOrder = PluginContext.Operations.GetDeliveryOrders(false).FirstOrDefault(x => x.DeliveryStatus == Resto.Front.Api.Data.Brd.DeliveryStatus.Unconfirmed);
                 // The null-conditional check covers FirstOrDefault returning null when there is no
                 // unconfirmed order.
-                if (o?.DeliveryStatus == Resto.Front.Api.Data.Brd.DeliveryStatus.Unconfirmed)
+                if (unconfirmedOrder?.DeliveryStatus == Resto.Front.Api.Data.Brd.DeliveryStatus.Unconfirmed)
                 {
                     PluginContext.Log.Info("Есть необработанные доставки. Просьба принять доставки Unconfirmed");
                     PluginContext.Operations.AddErrorMessage("Есть необработанные доставки. Просьба принять доставки.", "Plugin.DeliveryCheck", null);
