@@ -36,8 +36,7 @@ namespace LormeDor.Front.DeliveryCheck
           IViewManager viewManager)
         {
             PluginContext.Log.Info("Cafe Session is Closing");
-            // Passing false to GetDeliveryOrders is kept as is; every returned order is checked on
-            // its own.
+            // Every returned order is checked on its own.
             var deliveryOrders = PluginContext.Operations.GetDeliveryOrders(false);
             foreach (var deliveryOrder in deliveryOrders)
             {
